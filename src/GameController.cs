@@ -129,17 +129,16 @@ public class GameController : MonoBehaviour {
             // healthCount > 0 stops a fourth.
             damage[healthCount].GetComponent<Animator>().enabled = true;
 			damage[healthCount].GetComponent<Animator>().Play ("damage");
-			StartCoroutine (DestroySprite());
+			StartCoroutine (DestroySprite(healthCount));
 		}
 	}
 
 
-	IEnumerator DestroySprite(){
+	IEnumerator DestroySprite(int index){
         
 		yield return new WaitForSeconds (2);
-		// Reads healthCount after the wait, so a second hit within two seconds hides that newer
-		// icon instead.
-		damage [healthCount].enabled = false;
+		// Hides the icon that this hit animated, even when another hit came during the wait.
+		damage [index].enabled = false;
 		if (healthCount == 0) {
 
 			GamePlay.levelFailedTriq = true;
