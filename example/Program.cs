@@ -6,28 +6,26 @@ using UnityEngine;
 
 public static class Program
 {
-	static T Find<T>() where T : class => UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
-
 	static void Main(string[] args)
 	{
 		int level = args.Length > 0 ? int.Parse(args[0]) : 1;
 		Scenes.Register();
 		Application.LoadLevel("MainMenu");
 		Engine.Run(0.1f);
-		MainMenu menu = Find<MainMenu>();
+		MainMenu menu = Scenes.Find<MainMenu>();
 		Console.WriteLine($"Scene {Application.loadedLevelName}: main panel {menu.mainPanel.activeSelf}, settings {menu.settings.activeSelf}, rate {menu.ratePanel.activeSelf}, exit {menu.exitPanel.activeSelf}; time scale {Time.timeScale}");
 
 		Console.WriteLine("Play");
 		menu.Play();
 		Engine.Run(0.1f);
 		Console.WriteLine("Scene " + Application.loadedLevelName);
-		Find<SelectLevel>().BulldozeArea();
+		Scenes.Find<SelectLevel>().BulldozeArea();
 		Console.WriteLine("Task chosen: " + PlayerPrefs.GetString("currentTask"));
 
 		MadLevel.LoadLevelByName("Level " + level);
 		Engine.Run(0.1f);
-		GamePlay game = Find<GamePlay>();
-		GameController truck = Find<GameController>();
+		GamePlay game = Scenes.Find<GamePlay>();
+		GameController truck = Scenes.Find<GameController>();
 		VehicleCamera camera = game.viewCam.GetComponent<VehicleCamera>();
 		Console.WriteLine($"MadLevel loaded {MadLevel.currentLevelName}: scene {Application.loadedLevelName}, level {game.currentLevel}, {game.levels[game.currentLevel - 1].name} shown; truck at {game.truck.position}, excavator at {game.ex.position}; camera on {camera.target.name}");
 

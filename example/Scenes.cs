@@ -15,6 +15,9 @@ public static class Scenes
 		Engine.AddScene("GamePlay", GamePlayScene);
 	}
 
+	/// <summary>The loaded scene's first script of type T on an active object, as the scripts look one up.</summary>
+	public static T Find<T>() where T : class => Object.FindObjectOfType(typeof(T)) as T;
+
 	static GameObject Obj(string name, float x = 0, float y = 0, float z = 0)
 	{
 		GameObject gameObject = new GameObject(name);

@@ -15,8 +15,6 @@ public class GameTests
 
 	static GameTests() => Scenes.Register();
 
-	static T Find<T>() where T : class => UnityEngine.Object.FindObjectOfType(typeof(T)) as T;
-
 	static string Output(Action action)
 	{
 		TextWriter console = Console.Out;
@@ -39,7 +37,7 @@ public class GameTests
 		Input.held.Clear();
 		MadLevel.LoadLevelByName("Level " + number);
 		Engine.Run(2 * Step);
-		return Find<GamePlay>();
+		return Scenes.Find<GamePlay>();
 	}
 
 	static Collider Bay() => Engine.objects.Find(o => o.tag == "Parking").GetComponent<Collider>();
@@ -49,7 +47,7 @@ public class GameTests
 	{
 		Time.timeScale = 0;
 		string started = Output(() => Load("MainMenu"));
-		MainMenu menu = Find<MainMenu>();
+		MainMenu menu = Scenes.Find<MainMenu>();
 		Assert.True(menu.mainPanel.activeSelf);
 		Assert.False(menu.settings.activeSelf || menu.ratePanel.activeSelf || menu.exitPanel.activeSelf);
 		Assert.Equal(1, Time.timeScale);
@@ -63,7 +61,7 @@ public class GameTests
 	public void RateAndExitPrompts()
 	{
 		Load("MainMenu");
-		MainMenu menu = Find<MainMenu>();
+		MainMenu menu = Scenes.Find<MainMenu>();
 		menu.Exit();
 		Assert.True(menu.ratePanel.activeSelf && !menu.mainPanel.activeSelf);
 		Assert.Contains("OpenURL https://play.google.com/store/apps/details", Output(menu.Now));
@@ -89,7 +87,7 @@ public class GameTests
 	public void SettingsAndSteeringChoice()
 	{
 		Load("MainMenu");
-		MainMenu menu = Find<MainMenu>();
+		MainMenu menu = Scenes.Find<MainMenu>();
 		menu.Settings();
 		Assert.True(menu.settings.activeSelf && !menu.mainPanel.activeSelf);
 		menu.CloseSettingPanel();
@@ -108,7 +106,7 @@ public class GameTests
 	public void SoundOnAndOff()
 	{
 		Load("MainMenu");
-		MainMenu menu = Find<MainMenu>();
+		MainMenu menu = Scenes.Find<MainMenu>();
 		AudioListener.volume = 1;
 		menu.triggerAudio();
 		Assert.Equal(0, AudioListener.volume);
@@ -122,7 +120,7 @@ public class GameTests
 	public void TaskChoice()
 	{
 		Load("SelectLevel");
-		SelectLevel select = Find<SelectLevel>();
+		SelectLevel select = Scenes.Find<SelectLevel>();
 		select.BulldozeArea();
 		Assert.Equal(GetConstant.BULLDOZE_AREA, PlayerPrefs.GetString("currentTask"));
 		select.LiftBlocks();
@@ -202,7 +200,7 @@ public class GameTests
 	public void ReverseParking()
 	{
 		GamePlay game = Level(1);
-		GameController truck = Find<GameController>();
+		GameController truck = Scenes.Find<GameController>();
 		Collider road = truck.wheels[0].ground, bay = Bay();
 		truck.GetComponent<RCCCarControllerV2>().reverseGear = true;
 
@@ -254,7 +252,7 @@ public class GameTests
 	public void CrashesAndLose()
 	{
 		GamePlay game = Level(1);
-		GameController truck = Find<GameController>();
+		GameController truck = Scenes.Find<GameController>();
 		PlayerPrefs.SetInt("Score", 300);
 		Collision enemy = new Collision { gameObject = new GameObject("Car") { tag = "Enemy" } };
 		truck.gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = new GameObject("Wall") });
@@ -313,7 +311,7 @@ public class GameTests
 		GamePlay.isLifted = true;
 		game.Restart();
 		Engine.Run(2 * Step);
-		GamePlay again = Find<GamePlay>();
+		GamePlay again = Scenes.Find<GamePlay>();
 		Assert.NotSame(game, again);
 		Assert.Equal(2, again.currentLevel);
 		Assert.False(GamePlay.isLifted);
@@ -330,13 +328,13 @@ public class GameTests
 		Assert.Equal(1, PlayerPrefs.GetInt("Level 1_completed"));
 		Assert.Contains("interstitial 1", said);
 		Assert.Contains("level up", said);
-		Assert.Same(game, Find<GamePlay>());
+		Assert.Same(game, Scenes.Find<GamePlay>());
 		Engine.Run(0.2f);
 		Assert.Equal("Level 2", MadLevel.currentLevelName);
-		Assert.Equal(2, Find<GamePlay>().currentLevel);
+		Assert.Equal(2, Scenes.Find<GamePlay>().currentLevel);
 
 		// After the last level: MainMenu.
-		Find<GamePlay>().NextLevel();
+		Scenes.Find<GamePlay>().NextLevel();
 		Engine.Run(2.1f);
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 
@@ -369,7 +367,7 @@ public class GameTests
 	public void LiftPlatform()
 	{
 		Level(1);
-		SlideUp lift = Find<SlideUp>();
+		SlideUp lift = Scenes.Find<SlideUp>();
 		Transform lifter = lift.lifter;
 		Assert.Equal(0.5f, lift.slide.value);
 		float height = lifter.position.y;
