@@ -33,8 +33,7 @@ public class MainMenu : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		curLevel = PlayerPrefs.GetInt("Levels");
-		// Held Escape reopens the panel and replays the click every frame.
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			mainPanel.SetActive(false);
 			ratePanel.SetActive(true);
@@ -62,6 +61,7 @@ public class MainMenu : MonoBehaviour {
 	public void Now()
 	{
 		Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.construction.excavator");
+		mainPanel.SetActive(true);
 		ratePanel.SetActive(false);
 	}
 	public void CloseRatePanel()

@@ -122,7 +122,9 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+		internal static readonly HashSet<KeyCode> heldLastFrame = new HashSet<KeyCode>();
 		public static bool GetKey(KeyCode key) => held.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => held.Contains(key) && !heldLastFrame.Contains(key);
 	}
 
 	public static class PlayerPrefs
@@ -271,6 +273,8 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour behaviour in Behaviours())
 				behaviour.Call("Update");
+			Input.heldLastFrame.Clear();
+			Input.heldLastFrame.UnionWith(Input.held);
 			foreach (Routine routine in routines.ToList())
 				if (frameCount > routine.frame && scaledTime >= routine.resumeAt && !Step(routine))
 					routines.Remove(routine);

@@ -65,7 +65,7 @@ public class GameTests
 		menu.Exit();
 		Assert.True(menu.ratePanel.activeSelf && !menu.mainPanel.activeSelf);
 		Assert.Contains("OpenURL https://play.google.com/store/apps/details", Output(menu.Now));
-		Assert.False(menu.ratePanel.activeSelf);
+		Assert.True(menu.mainPanel.activeSelf && !menu.ratePanel.activeSelf);
 		menu.CloseRatePanel();
 		Assert.True(menu.mainPanel.activeSelf);
 		menu.RateUs();
